@@ -1,0 +1,10 @@
+namespace Combat
+{
+    /// <summary>
+    /// Adds nothing to Action.
+    /// </summary>
+    public class Flee : Action
+    {
+
+    }
+}
