@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Combat;
 using UnityEngine;
+using UnityEngine.UI;
 using Random = UnityEngine.Random;
 
 public class RandomAction : Action
@@ -60,9 +61,9 @@ public class RandomAction : Action
         }
         CharacterStats randomCharacter = battleSystem.GetRandomCharacter(ratioValue);
         var randomEnemy = randomCharacter as EnemyStats;
-        // An ALL action rolled against an enemy hits one of its limbs at random instead of the
+        // A LIMB action rolled against an enemy hits one of its limbs at random instead of the
         // whole body.
-        if (subAction.targetType == TargetType.ALL && randomCharacter is EnemyStats)
+        if (subAction.targetType == TargetType.LIMB && randomCharacter is EnemyStats)
         {
             targets.Add(randomEnemy.limbs[Random.Range(0, randomEnemy.limbs.Count)].GetComponent<LimbStat>());
         }

@@ -148,9 +148,9 @@ public class ScanLog : MonoBehaviour
         foreach (var limb in limbs) //creates a the limb art with name and damage
         {
             LimbStat limbStat = limb.GetComponent<LimbStat>();
-            // Limbs of type NONE still count toward stat reductions but get no entry in the limb
+            // The CORE limb still counts toward stat reductions but gets no entry in the limb
             // display.
-            if (limbStat.limbType != LimbType.NONE)
+            if (limbStat.limbType != LimbType.CORE)
             {
                 Instantiate(limbLog, limbsGroup.transform).GetComponent<LimbLog>().UpdateUI(limbStat, conditionManager);
             }

@@ -183,9 +183,9 @@ namespace Combat
 
         public virtual string PerformAction()
         {
-            // HELLTRIGGER damage bypasses defense from then on, since applyDefense stays false
+            // TRAP damage bypasses defense from then on, since applyDefense stays false
             // after this call.
-            if (attackType == AttackType.HELLTRIGGER)
+            if (attackType == AttackType.TRAP)
             {
                 performActionDialogue = targets[0].characterName + " set off a trap for " + resultingDamage + "!";
                 applyDefense = false;

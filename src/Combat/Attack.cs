@@ -46,8 +46,8 @@ namespace Combat
 
             resultingDamage = thisTarget.TakeDamage(dmg, applyDefense);
 
-            // HELLTRIGGER keeps the trap message that the base class builds.
-            if(attackType != AttackType.HELLTRIGGER)
+            // A TRAP attack keeps the trap message that the base class builds.
+            if(attackType != AttackType.TRAP)
                 performActionDialogue = Attacker.characterName + " attacked " + TargetName + " for " + resultingDamage + ".";
 
             if(isCritical)

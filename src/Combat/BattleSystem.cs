@@ -356,20 +356,21 @@ namespace Combat
                     // Each run consumes one target, so an action queued once per target hits them
                     // in order.
                     AddConditionAction(currentAction.targets[0]);
+                    CheckForDeadCharacters(currentAction);
                     currentAction.targets.RemoveAt(0);
                 }
             }
             actionQueue.RemoveAt(0);
-            CheckForDeadCharacters(currentAction);
         }
 
         public void CheckForDeadCharacters(Action firstAction)
         {
-            // Only the first remaining target is checked, after the one just hit has been removed.
+            // Only the first target is checked: the one the action has just hit. A fallen player
+            // is counted once, as it leaves livingPlayers.
             if(firstAction.targets.Count > 0)
             {
                 CharacterStats recipient = firstAction.targets[0];
-                if(players.Contains(recipient) && recipient.IsDead)
+                if(livingPlayers.Contains(recipient as PlayerStats) && recipient.IsDead)
                 {
                     deadPlayers++;
                     // Compares against the living count before removal, so the battle is lost once

@@ -57,7 +57,7 @@ namespace Combat
                 {
                     LimbStat limbStat = enemyStat.limbs[i].GetComponent<LimbStat>();
 
-                    if (limbStat.limbType != LimbType.NONE && !limbStat.IsDead)
+                    if (limbStat.limbType != LimbType.CORE && !limbStat.IsDead)
                     {
                         // Only the final list slot gets the "and" wording, and only if that limb
                         // is still alive.

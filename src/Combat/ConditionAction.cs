@@ -10,9 +10,9 @@ namespace Combat
                 foreach (var condition in target.conditionEffects)
                 {
 
-                    // Only conditions marked SELF take effect at turn time; each adds one line of
+                    // Only ONTURN conditions take effect at turn time; each adds one line of
                     // dialogue.
-                    if (condition.conditionStatus != ConditionStatus.NONE && condition.effectType == ConditionEffectType.SELF)
+                    if (condition.conditionStatus != ConditionStatus.NONE && condition.effectType == EffectType.ONTURN)
                     {
                         
                         condition.ApplyEffectOnTurn(target);

@@ -34,13 +34,13 @@ namespace Combat
             if (HitSuccess())
             {
 
-                resultingDamage = targets[0].TakeDamage(DamagePerBullet);
+                resultingDamage = targets[0].TakeDamage(DamagePerBullet, applyDefense);
                 performActionDialogue = Attacker.characterName + " shot " + targets[0].characterName + " for " + resultingDamage + " damage.";
             }
             else
             {
                 // A miss still deals a flat 1 damage through TakeDamage.
-                resultingDamage = targets[0].TakeDamage(1);
+                resultingDamage = targets[0].TakeDamage(1, applyDefense);
                 performActionDialogue = "A near miss! " + Attacker.characterName + " shot " + targets[0].characterName + " for only " + resultingDamage + " damage. Darn!";
             }
             
