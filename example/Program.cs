@@ -108,7 +108,10 @@ public static class Program
 
     // A button's label is its text, or the name of its picture when it has no text.
     static string Label(GameObject gameObject) =>
-        gameObject.GetComponent<Button>() == null ? null : gameObject.GetComponentInChildren<TMP_Text>()?.text ?? gameObject.GetComponent<Image>()?.sprite?.name;
+        gameObject.GetComponent<Button>() == null ? null : LabelText(gameObject)?.text ?? gameObject.GetComponent<Image>()?.sprite?.name;
+
+    static TMP_Text LabelText(GameObject gameObject) =>
+        gameObject.transform.Cast<Transform>().Select(t => t.GetComponent<TMP_Text>()).FirstOrDefault(t => t != null);
 
     /// <summary>The screen as text: each active object that shows something, indented by depth.</summary>
     public static string Show()
@@ -154,7 +157,7 @@ public static class Program
     {
         if (gameObject.GetComponent<Button>() == null && gameObject.GetComponent<Slider>() == null)
             return null;
-        return gameObject.GetComponentInChildren<TMP_Text>()?.gameObject;
+        return LabelText(gameObject)?.gameObject;
     }
 
 }

@@ -178,9 +178,11 @@ namespace UnityEngine
         public Vector2 velocity;
     }
 
+    /// <summary>A unit square: a trigger is entered when another collider moves within a unit of it.</summary>
     public class Collider2D : Behaviour
     {
         public bool isTrigger;
+        [NonSerialized] internal readonly System.Collections.Generic.HashSet<Collider2D> touching = new System.Collections.Generic.HashSet<Collider2D>();
     }
 
     public class Canvas : Behaviour
