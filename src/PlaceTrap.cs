@@ -31,7 +31,7 @@ public class PlaceTrap : Action
         {
             var enemy = trapPlacement.resident.GetComponent<EnemyStats>();
             trapPlacement.MoveToPlacement(trapCopy);
-            trapCopyEnemy.SetUpTrap(enemy).PerformAction();
+            performActionDialogue = trapCopyEnemy.SetUpTrap(enemy).PerformAction();
             activatedTraps.Add(trapCopy);
             
             return base.PerformAction();

@@ -69,11 +69,11 @@ namespace Combat
         }
         public void BreakLimb()
         {
-            // Paired limbs lower the stat only once both are broken; a CRITICAL limb instead deals
-            // statReducedBy damage to the enemy directly.
+            // Paired limbs lower the enemy's stat only once both are broken; a CRITICAL limb instead
+            // deals statReducedBy damage to the enemy directly.
             if(brotherLimb == null || brotherLimb.IsDead)
             {
-                ChangeStat(affectedStat, -statReducedBy);
+                parentStat.ChangeStat(affectedStat, -statReducedBy);
                 if(affectedStat == Stat.CRITICAL)
                 {
                     parentStat.TakeDamage(statReducedBy, false);

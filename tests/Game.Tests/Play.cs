@@ -1,5 +1,6 @@
 using System.Linq;
 using Combat;
+using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -10,7 +11,7 @@ using Xunit;
 /// <summary>Loads the example's scene and plays it with the console's own commands.</summary>
 static class Play
 {
-    public static string Battle(int seed = 1)
+    public static string NewBattle(int seed = 1)
     {
         UnityEngine.Random.InitState(seed);
         return Program.Start("battle");
@@ -18,20 +19,36 @@ static class Play
 
     public static string Run(params string[] lines) => string.Concat(lines.Select(Program.Run));
 
+    /// <summary>Presses Enter until the next round starts or the game is over.</summary>
+    public static string FinishRound()
+    {
+        string lines = "";
+        for (int i = 0; i < 12 && !lines.Contains("'s turn.") && !Battle.gameOver.activeSelf; i++)
+            lines += Run("enter");
+        return lines;
+    }
+
     public static T Get<T>(string name) where T : Component =>
         Program.Root.GetComponentsInChildren<T>(true).First(c => c.name == name);
+
+    public static T In<T>(Component parent, string name) where T : Component =>
+        parent.GetComponentsInChildren<T>(true).First(c => c.name == name);
 
     public static PlayerStats Yonkers => Get<PlayerStats>("Yonkers Dare");
     public static PlayerStats Pip => Get<PlayerStats>("Pip");
     public static EnemyStats Enemy => Get<EnemyStats>("Scrapbot");
-    public static BattleSystem System => Get<BattleSystem>("BattleSystem");
-    public static LimbStat Limb(string name) => Get<LimbStat>(name);
+    public static BattleSystem Battle => Get<BattleSystem>("BattleSystem");
+    public static HUDManager Hud => Get<HUDManager>("HUD");
 
-    /// <summary>The player's card as the screen shows it, one line an object.</summary>
-    public static string Card(PlayerStats player) =>
-        Program.Show().Split('\n').SkipWhile(l => !l.Contains("PlayerSelect \"" + player.characterName + "\""))
-            .TakeWhile(l => !l.Contains("EnemyActions")).Aggregate("", (a, l) => a + l + "\n");
+    public static Button CardButton(PlayerStats player, string name) =>
+        player.playerCard.GetComponentsInChildren<Button>(true).First(b => b.name == name);
 
-    public static bool Clickable(string name) =>
-        Program.Root.GetComponentsInChildren<Button>().Any(b => b.name == name && b.interactable && b.enabled);
+    public static bool CanClick(Button button) => button.isActiveAndEnabled && button.interactable;
+
+    public static string Text(Slider slider) => slider.GetComponentInChildren<TMP_Text>(true).text;
+
+    public static GridPlacement Cell(string name) => Get<GridPlacement>(name);
+
+    /// <summary>A grid cell other than the enemy's.</summary>
+    public static GridPlacement FreeCell => Battle.grid.First(g => g != Enemy.gridPlacement);
 }
