@@ -48,7 +48,8 @@ public static class Program
         switch (command)
         {
             case "click":
-                var button = Buttons(argument).FirstOrDefault(b => b.interactable && b.enabled) ?? Buttons(argument).FirstOrDefault();
+                var buttons = Buttons(argument);
+                var button = buttons.FirstOrDefault(b => b.interactable && b.enabled) ?? buttons.FirstOrDefault();
                 if (!Engine.Click(button))
                     return (button == null ? "There is no button " : "This button can't be clicked: ") + argument + "\n";
                 return Settle(1);
@@ -114,7 +115,7 @@ public static class Program
         gameObject.transform.Cast<Transform>().Select(t => t.GetComponent<TMP_Text>()).FirstOrDefault(t => t != null);
 
     /// <summary>The screen as text: each active object that shows something, indented by depth.</summary>
-    public static string Show()
+    static string Show()
     {
         var screen = new StringBuilder();
         foreach (var root in Engine.Roots.Where(r => r.activeSelf))

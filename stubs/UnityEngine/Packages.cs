@@ -45,7 +45,6 @@ namespace UnityEngine.InputSystem
 
         public struct CallbackContext
         {
-            public InputAction action { get; internal set; }
         }
 
         public InputAction(string name = null, string binding = null)
@@ -65,7 +64,7 @@ namespace UnityEngine.InputSystem
 
         public void Disable() => enabled = false;
 
-        internal void Perform() => performed?.Invoke(new CallbackContext { action = this });
+        internal void Perform() => performed?.Invoke(new CallbackContext());
     }
 }
 

@@ -97,11 +97,7 @@ namespace UnityEngine
         internal IEnumerator routine;
     }
 
-    public class YieldInstruction
-    {
-    }
-
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         public WaitForSeconds(float seconds)
         {
@@ -118,12 +114,8 @@ namespace UnityEngine
     {
     }
 
-    public abstract class PropertyAttribute : Attribute
-    {
-    }
-
     [AttributeUsage(AttributeTargets.Field)]
-    public sealed class TextAreaAttribute : PropertyAttribute
+    public sealed class TextAreaAttribute : Attribute
     {
         public TextAreaAttribute(int minLines, int maxLines)
         {
