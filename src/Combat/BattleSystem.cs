@@ -264,9 +264,7 @@ namespace Combat
         }
         public void AddEnemyAction()
         {
-            // The enemy target is drawn from every player, including dead ones, unlike
-            // RandomPlayer, which draws only from livingPlayers.
-            Action newAction = enemyStats.GetRandomAction(players[random.Next(players.Length)]);
+            Action newAction = enemyStats.GetRandomAction(RandomPlayer);
             if(newAction as Snatch != null)
             {
                 ((Snatch)newAction).playerItems = playerItemActions;

@@ -29,12 +29,11 @@ namespace Combat
 
         public override string PerformAction()
         {
+            var changedStat = stat;
             if(stat == Stat.RANDOM)
             {
                 var values = new Stat[] { Stat.ATTACK, Stat.DEFENSE, Stat.SPEED, Stat.LUCK };
-                // RANDOM is resolved once and the field is overwritten, so later uses keep the
-                // rolled stat.
-                stat = values[UnityEngine.Random.Range(0, values.Length)];
+                changedStat = values[UnityEngine.Random.Range(0, values.Length)];
             }
             string modifierString = "changed";
             var modifier = baseDamage;
@@ -51,8 +50,8 @@ namespace Combat
             }
 
             // Uses the GameObject name rather than characterName for the attacker.
-            performActionDialogue = Attacker.name + " " + modifierString + " " + TargetName + "'s " + StatString + " by " + Math.Abs(modifier) + "!";
-            targets[0].ChangeStat(stat, modifier);
+            performActionDialogue = Attacker.name + " " + modifierString + " " + TargetName + "'s " + changedStat.ToString().ToLower() + " by " + Math.Abs(modifier) + "!";
+            targets[0].ChangeStat(changedStat, modifier);
 
             return base.PerformAction();
         }

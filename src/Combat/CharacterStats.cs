@@ -181,9 +181,7 @@ namespace Combat
                     speedForEncounter += changeValue;
                     break;
                 case Stat.LUCK:
-                    // Integer division runs before luck is added, so changes between -9 and 9 add
-                    // nothing.
-                    luckForEncounter += changeValue / 10;
+                    luckForEncounter += changeValue / 10f;
                     break;
             }
         }

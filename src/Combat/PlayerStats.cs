@@ -24,13 +24,12 @@ namespace Combat
 
         public override int TakeDamage(int incomingDamage, bool applyDefense)
         {
-            // Checked before the damage lands, so the select button is disabled on the hit after
-            // the one that killed.
+            int damage = base.TakeDamage(incomingDamage, applyDefense);
             if(IsDead)
             {
                 playerCard.GetComponent<PlayerCard>().playerSelect.GetComponent<ButtonInteractable>().ForceDisable(true);
             }
-            return base.TakeDamage(incomingDamage, applyDefense);
+            return damage;
         }
 
         public void UpdateBP()

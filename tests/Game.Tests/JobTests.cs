@@ -127,6 +127,16 @@ public class JobTests
         Assert.Equal(2, Pip.attackForEncounter);
         Assert.Contains("Pip reduced Scrapbot's speed by 1!", lines);
         Assert.Equal(5, Enemy.Speed);
+        var lower = CardButton(Pip, "Lower").GetComponent<ChangeStat>();
+        float luck = Enemy.Luck;
+        var rolls = Enumerable.Range(0, 8).Select(seed =>
+        {
+            Random.InitState(seed);
+            lower.targets = new List<CharacterStats> { Enemy };
+            return lower.PerformAction();
+        }).ToList();
+        Assert.Equal(4, rolls.Distinct().Count());
+        Assert.Equal(luck - 0.1f * rolls.Count(line => line.Contains("luck")), Enemy.Luck, 3);
     }
 
     [Fact]

@@ -166,9 +166,16 @@ public class RuleTests
         NewBattle();
         var slam = Enemy.actionPoolGameobject.GetComponent<Attack>();
         Pip.TakeDamage(30, false);
+        Assert.False(CardButton(Pip, "PlayerSelect").interactable);
         slam.targets = new List<CharacterStats> { Pip };
         Battle.CheckForDeadCharacters(slam);
         Battle.CheckForDeadCharacters(slam);
+        var enemyActions = Enemy.GetComponentsInChildren<Action>(true);
+        foreach (var action in enemyActions)
+            action.targets.Clear();
+        for (int i = 0; i < 30; i++)
+            Battle.AddEnemyAction();
+        Assert.DoesNotContain(Pip, enemyActions.SelectMany(a => a.targets));
         Run("enter");
         Assert.False(Battle.gameOver.activeSelf);
         Yonkers.TakeDamage(30, false);
