@@ -126,7 +126,8 @@ public static class Program
     static void Show(GameObject gameObject, int depth, StringBuilder screen)
     {
         var details = new StringBuilder();
-        var text = gameObject.GetComponent<TMP_Text>() ?? Folded(gameObject)?.GetComponent<TMP_Text>();
+        var folded = Folded(gameObject);
+        var text = gameObject.GetComponent<TMP_Text>() ?? folded?.GetComponent<TMP_Text>();
         if (text != null)
             details.Append(" \"" + new string(text.text.Take(text.maxVisibleCharacters).ToArray()).TrimEnd('\n').Replace("\n", " / ") + "\"");
         var image = gameObject.GetComponent<Image>();
@@ -148,7 +149,7 @@ public static class Program
         screen.Append(new string(' ', depth * 2) + gameObject.name + details + "\n");
         foreach (Transform child in gameObject.transform)
         {
-            if (child.gameObject.activeSelf && Folded(gameObject) != child.gameObject)
+            if (child.gameObject.activeSelf && folded != child.gameObject)
                 Show(child.gameObject, depth + 1, screen);
         }
     }
