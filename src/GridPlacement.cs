@@ -9,6 +9,7 @@ public class GridPlacement : MonoBehaviour
     public VerticalGrid verticalPlacement;
 
     public GameObject resident;
+    static System.Random rand = new System.Random();
     
     // Start is called before the first frame update
     void Start()
@@ -70,8 +71,6 @@ public class GridPlacement : MonoBehaviour
     /// </summary>
     public void RandomizeGrid()
     {
-        var rand = new System.Random();
-        
         // Get the enum values as an array
         Array enumValues1 = Enum.GetValues(typeof(HorizontalGrid));
         Array enumValues2 = Enum.GetValues(typeof(VerticalGrid));

@@ -50,6 +50,11 @@ public class ScanLog : MonoBehaviour
             // children until then.
             Destroy(child.gameObject);
         }
+        // The attack rows go too; child 0 is their template.
+        for (int i = 1; i < attackFrame.transform.childCount; i++)
+        {
+            Destroy(attackFrame.transform.GetChild(i).gameObject);
+        }
         gameObject.SetActive(false);
     }
 
@@ -57,8 +62,9 @@ public class ScanLog : MonoBehaviour
     {
         // Every Action component on the pool object is listed except Nothing; the first child of
         // attackFrame serves as the template for each row.
-        Action[] actions = EnemyStats.actionPoolGameobject.GetComponents<Action>();
+        Action[] actions = EnemyStats != null ? EnemyStats.actionPoolGameobject.GetComponents<Action>() : new Action[0];
         GameObject attackTemplate = attackFrame.transform.GetChild(0).gameObject;
+        attackTemplate.SetActive(true);
         if (actions.Count() > 0)
         {
             foreach (var action in actions)
@@ -72,8 +78,8 @@ public class ScanLog : MonoBehaviour
             }
         }
 
-        // The template is hidden after cloning, so the clones stay visible while the template row
-        // does not show.
+        // The template is shown while cloning and hidden after, so the clones stay visible while
+        // the template row does not show.
         attackTemplate.SetActive(false);
     }
 

@@ -18,6 +18,7 @@ public class Trap : MonoBehaviour
         }
         
         action.attackType = AttackType.TRAP;
+        action.applyDefense = false;
         action.targets = new List<CharacterStats>() { enemy };
         // Switching to the activated sprite marks the trap as sprung.
         GetComponent<Image>().sprite = activatedSprite;

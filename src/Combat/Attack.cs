@@ -4,6 +4,8 @@ namespace Combat
 {
     public class Attack : Action
     {
+        string descriptionTemplate;
+
         // Start is called before the first frame update
         void Start()
         {
@@ -13,17 +15,19 @@ namespace Combat
         public override void SetAttacker(CharacterStats characterStats)
         {
             base.SetAttacker(characterStats);
-            // The description template takes the attacker's attack as its {0} placeholder and is
-            // overwritten with the result.
-            this.ActionDescription = string.Format(this.ActionDescription, Attacker.Attack);
+            // The description template takes the attacker's attack as its {0} placeholder; it is
+            // kept, so each call shows the attacker's current attack.
+            if (descriptionTemplate == null)
+                descriptionTemplate = this.ActionDescription;
+            this.ActionDescription = string.Format(descriptionTemplate, Attacker.Attack);
         }
 
         public override string PerformAction()
         {
             var thisTarget = targets[0];
             var dmg = baseDamage;
-            // Item attacks use only their base damage, without the attacker's attack.
-            if(attackType != AttackType.ITEM)
+            // Item attacks, and attacks with no attacker, use only their base damage.
+            if(attackType != AttackType.ITEM && Attacker != null)
             {
                 dmg += Attacker.Attack;
             }

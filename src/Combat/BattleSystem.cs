@@ -166,7 +166,7 @@ namespace Combat
                 var currentButton = currentAction.GetComponent<Button>();
                 currentButton.enabled = false;
                 var colors = currentButton.colors;
-                colors.normalColor = new Color(100,100,100);
+                colors.normalColor = new Color32(100,100,100,255);
                 currentButton.colors = colors;
             }
             if(currentAction.targetType == TargetType.GRID)
@@ -371,9 +371,8 @@ namespace Combat
                 if(livingPlayers.Contains(recipient as PlayerStats) && recipient.IsDead)
                 {
                     deadPlayers++;
-                    // Compares against the living count before removal, so the battle is lost once
-                    // deaths reach the number of players still listed as alive.
-                    if(deadPlayers >= livingPlayers.Count)
+                    // The battle is lost once every player has fallen.
+                    if(deadPlayers >= players.Length)
                         battleState = BattleState.LOST;
                     livingPlayers.Remove(recipient as PlayerStats);
                 }

@@ -60,8 +60,8 @@ namespace Combat
                     if (limbStat.limbType != LimbType.CORE && !limbStat.IsDead)
                     {
                         // Only the final list slot gets the "and" wording, and only if that limb
-                        // is still alive.
-                        if (i == enemyStat.limbs.Count - 1)
+                        // is still alive and follows another.
+                        if (i == enemyStat.limbs.Count - 1 && affectedLimbs != "")
                         {
                             affectedLimbs += ", and " + limbStat.characterName;
                         }

@@ -71,9 +71,9 @@ namespace Combat
         }
         public virtual void ShowHealthSliders(bool show)
         {
+            healthSlider.gameObject.SetActive(show);
             if(show)
                 UpdateHealth();
-            healthSlider.gameObject.SetActive(show);
         }
 
         public int Speed

@@ -4,6 +4,8 @@ namespace Combat
 {
     public class Defend : Action
     {
+        string descriptionTemplate;
+
         int ExtraDefense
         {
             get
@@ -19,7 +21,9 @@ namespace Combat
         public override void SetAttacker(CharacterStats characterStats)
         {
             base.SetAttacker(characterStats);
-            this.ActionDescription = string.Format(ActionDescription, ExtraDefense);
+            if (descriptionTemplate == null)
+                descriptionTemplate = ActionDescription;
+            this.ActionDescription = string.Format(descriptionTemplate, ExtraDefense);
         }
 
         public override string PerformAction()

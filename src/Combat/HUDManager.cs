@@ -63,11 +63,11 @@ namespace Combat
 
         /// <summary>
         /// Drops the line that just finished so the next Confirm prints the following one; does
-        /// nothing on an empty queue.
+        /// nothing on an empty queue or when the finished line is not the queue's head.
         /// </summary>
         public void TypewriterCompleted()
         {
-            if (dialogueQueue.Any())
+            if (dialogueQueue.Any() && dialogueQueue[0] == typewriter.GetComponent<TMPro.TMP_Text>().text)
             {
                 dialogueQueue.RemoveAt(0);
             }

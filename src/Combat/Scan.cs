@@ -18,9 +18,11 @@ namespace Combat
         {
             performActionDialogue = scanlog.ScanEnemy(targets[0]);
             
-            // EnemyStat is read before its null check, so scanning a non-enemy target throws here.
-            EnemyStat.logged = true;
-            if(EnemyStat != null) EnemyStat.ShowHealthSliders(EnemyStat.logged);
+            if(EnemyStat != null)
+            {
+                EnemyStat.logged = true;
+                EnemyStat.ShowHealthSliders(EnemyStat.logged);
+            }
             if (boostedAttack != null)
             {
                 boostedAttack.targets = targets;

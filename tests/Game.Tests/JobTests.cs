@@ -93,6 +93,9 @@ public class JobTests
         Assert.False(Get<ScanLog>("ScanPanel").isActiveAndEnabled);
         Assert.True(CanClick(CardButton(Yonkers, "EnemyActions")));
         Assert.False(CanClick(CardButton(Pip, "EnemyActions")));
+        Run("click Scan", "click Core", "click Defend", "click Pip", "frames 1");
+        Assert.Equal(7, Get<Transform>("Attacks").childCount);
+        Assert.Equal(6, Get<Transform>("Attacks").GetComponentsInChildren<TMP_Text>().Length);
     }
 
     [Fact]
@@ -277,9 +280,9 @@ public class JobTests
         Assert.Equal(2, text.maxVisibleCharacters);
         Engine.PressKey("enter");
         Assert.True(Hud.speedText);
+        Hud.UpdateDialogueQueue(new[] { "One.", "Two." });
         Assert.Equal("> Hello\n", Run("frames 10"));
         Assert.Equal(5, text.maxVisibleCharacters);
-        Hud.UpdateDialogueQueue(new[] { "One.", "Two." });
         Assert.Equal("> One.\n", Run("enter"));
         Assert.Equal("> Two.\n", Run("enter"));
         Assert.Empty(Hud.dialogueQueue);

@@ -156,7 +156,7 @@ public class RuleTests
         var placeTrap = CardButton(Yonkers, "Trap").GetComponent<PlaceTrap>();
         placeTrap.trapPlacement = Enemy.gridPlacement;
         placeTrap.activatedTraps = Battle.activatedTraps;
-        Assert.Equal("Scrapbot set off a trap for 14!", placeTrap.PerformAction());
+        Assert.Equal("Scrapbot set off a trap for 16!", placeTrap.PerformAction());
         Assert.Single(Battle.activatedTraps);
     }
 
