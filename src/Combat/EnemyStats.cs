@@ -89,7 +89,6 @@ namespace Combat
             {
                 LimbStat l = limb.GetComponent<LimbStat>();
                 l.ShowHealthSliders(show);
-                l.UpdateHealth();
             }
         }
 
