@@ -31,12 +31,12 @@ public class GridPlacement : MonoBehaviour
     {
         resident = gameObject;
         gameObject.transform.position = transform.position;
-        byte alpha = 200;
+        byte green = 200;
         if (resident.GetComponent<Trap>() != null)
         {
-            alpha = 55;
+            green = 55;
         }
-        ChangeGridColor(new Color32(0, alpha, 0, 200));
+        ChangeGridColor(new Color32(0, green, 0, 200));
     }
 
     /// <summary>
@@ -72,20 +72,20 @@ public class GridPlacement : MonoBehaviour
     public void RandomizeGrid()
     {
         // Get the enum values as an array
-        Array enumValues1 = Enum.GetValues(typeof(HorizontalGrid));
-        Array enumValues2 = Enum.GetValues(typeof(VerticalGrid));
+        Array horizontalValues = Enum.GetValues(typeof(HorizontalGrid));
+        Array verticalValues = Enum.GetValues(typeof(VerticalGrid));
 
         // Generate a random index within the range of the enum values
-        int randomIndex1 = rand.Next(enumValues1.Length);
-        int randomIndex2 = rand.Next(enumValues2.Length);
+        int horizontalIndex = rand.Next(horizontalValues.Length);
+        int verticalIndex = rand.Next(verticalValues.Length);
 
         // Select the enum value at the random index
-        HorizontalGrid randomGrid1 = (HorizontalGrid)enumValues1.GetValue(randomIndex1);
-        VerticalGrid randomGrid2 = (VerticalGrid)enumValues2.GetValue(randomIndex2);
+        HorizontalGrid randomHorizontal = (HorizontalGrid)horizontalValues.GetValue(horizontalIndex);
+        VerticalGrid randomVertical = (VerticalGrid)verticalValues.GetValue(verticalIndex);
 
         // Assign the selected value to the horizontalPlacement and verticalPlacement variables
-        horizontalPlacement = randomGrid1;
-        verticalPlacement = randomGrid2;
+        horizontalPlacement = randomHorizontal;
+        verticalPlacement = randomVertical;
     }
     
     

@@ -40,7 +40,7 @@ public class LimbLog : MonoBehaviour
             limbName.text = limbName.text + "s";
         }
         limbName.text = 
-            CamelCase(limbName.text);
+            SentenceCase(limbName.text);
         
         // Limbs that are neither CRITICAL nor STAT show "???!".
         string whatStatItAffects = "???";
@@ -53,7 +53,7 @@ public class LimbLog : MonoBehaviour
             whatStatItAffects = limb.affectedStat.ToString();
         }
 
-        whatStatItAffects = CamelCase(whatStatItAffects) + "!";
+        whatStatItAffects = SentenceCase(whatStatItAffects) + "!";
         limbType.text = whatStatItAffects;
         
         // hitChance is a fraction; 0.75 shows as 75, and the cast drops any fraction.
@@ -85,7 +85,7 @@ public class LimbLog : MonoBehaviour
         currentLimbIcon.rectTransform.sizeDelta = new Vector2(limbImage.sprite.rect.width * 2, limbImage.sprite.rect.height * 2);
     }
 
-    private string CamelCase(string currentString)
+    private string SentenceCase(string currentString)
     {
         // Lowercases everything and capitalises only the first letter.
         return currentString.ToLower().FirstCharacterToUpper();

@@ -15,13 +15,13 @@ public class PlaceTrap : Action
         // siblings.
         var trapCopy = Instantiate(trap, trapPlacement.transform.parent.parent);
         trapCopy.transform.SetSiblingIndex(transform.parent.childCount / 2);
-        var trapCopyEnemy = trapCopy.GetComponent<Trap>();
+        var newTrap = trapCopy.GetComponent<Trap>();
         // Relies on the second Action component on this object being the trap's melee action; its
         // damage is the attacker's current Attack.
         var trapMelee = GetComponents<Action>()[1];
         trapMelee.baseDamage = Attacker.Attack;
         trapMelee.SetAttacker(Attacker);
-        trapCopyEnemy.action = trapMelee;
+        newTrap.action = trapMelee;
         // The cell is disabled in both branches, so a trap cell cannot be chosen again.
         trapPlacement.GetComponent<GridPlacement>().ToggleGridButton(false);
 
@@ -31,13 +31,13 @@ public class PlaceTrap : Action
         {
             var enemy = trapPlacement.resident.GetComponent<EnemyStats>();
             trapPlacement.MoveToPlacement(trapCopy);
-            performActionDialogue = trapCopyEnemy.SetUpTrap(enemy).PerformAction();
+            performActionDialogue = newTrap.SetUpTrap(enemy).PerformAction();
             activatedTraps.Add(trapCopy);
             
             return base.PerformAction();
         }
         trapPlacement.MoveToPlacement(trapCopy);
-        trapCopyEnemy.grid = trapPlacement;
+        newTrap.grid = trapPlacement;
         performActionDialogue = $"{Attacker.characterName} layed an egg right in its path!";
         return base.PerformAction();
     }

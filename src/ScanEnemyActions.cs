@@ -74,15 +74,15 @@ public class ScanEnemyActions : MonoBehaviour
 			// At most four buttons; item and Nothing actions are skipped without counting.
 			for (int counter = 0; robotActionButtons.Count < 4 && counter < actions.Length; counter++)
 			{
-				var invokingClass = actions[counter];
-				if (invokingClass as ItemAction == null && invokingClass as Nothing == null)
+				var enemyAction = actions[counter];
+				if (enemyAction as ItemAction == null && enemyAction as Nothing == null)
 				{
 					var newEnemyAction = Instantiate(original, robotActionsMenu);
 
 					var button = newEnemyAction.GetComponent<Button>();
-					newEnemyAction.GetComponent<Image>().sprite = invokingClass.actionImage;
-					newEnemyAction.AddComponent(invokingClass.GetType());
-					newEnemyAction.GetComponent<Action>().SetActionStats(invokingClass);
+					newEnemyAction.GetComponent<Image>().sprite = enemyAction.actionImage;
+					newEnemyAction.AddComponent(enemyAction.GetType());
+					newEnemyAction.GetComponent<Action>().SetActionStats(enemyAction);
 					// Copied actions hit with the enemy's Attack but are owned by this attacker.
 					newEnemyAction.GetComponent<Action>().baseDamage = EnemyStat.Attack;
 					newEnemyAction.GetComponent<Action>().SetAttacker(attacker);

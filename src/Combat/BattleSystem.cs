@@ -171,9 +171,9 @@ namespace Combat
             }
             if(currentAction.targetType == TargetType.GRID)
             {
-                var currentComponents = (PlaceTrap)currentAction;
-                currentComponents.activatedTraps = activatedTraps;
-                currentComponents.trapPlacement = button.GetComponent<GridPlacement>();
+                var placeTrap = (PlaceTrap)currentAction;
+                placeTrap.activatedTraps = activatedTraps;
+                placeTrap.trapPlacement = button.GetComponent<GridPlacement>();
                 ToggleGrid(false);
             }
             else

@@ -15,16 +15,16 @@ namespace Combat
 
         private void Start()
         {
-            var str = new object[2];
+            var formatArguments = new object[2];
             // For any target type other than ally or core, the {0} slot in the description is left
             // empty.
             if (targetType == TargetType.ALLY)
-                str[0] = "Raises ally's";
+                formatArguments[0] = "Raises ally's";
             else if (targetType == TargetType.CORE)
-                str[0] = "Lowers enemy's";
+                formatArguments[0] = "Lowers enemy's";
 
-            str[1] = StatString;
-            ActionDescription = string.Format(ActionDescription, str);
+            formatArguments[1] = StatString;
+            ActionDescription = string.Format(ActionDescription, formatArguments);
         }
 
         public override string PerformAction()

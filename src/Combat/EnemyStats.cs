@@ -117,9 +117,9 @@ namespace Combat
 
         public Action GetRandomAction(CharacterStats target)
         {
-            RandomAction actionList = GetComponent<RandomAction>();
-            actionList.SetRandomAction();
-            Action newAction = actionList.subAction;
+            RandomAction randomAction = GetComponent<RandomAction>();
+            randomAction.SetRandomAction();
+            Action newAction = randomAction.subAction;
             // Actions that target allies are aimed at the enemy itself.
             if(newAction.targetType == TargetType.ALLY)
             {
