@@ -79,13 +79,9 @@ public class GridPlacement : MonoBehaviour
         int horizontalIndex = rand.Next(horizontalValues.Length);
         int verticalIndex = rand.Next(verticalValues.Length);
 
-        // Select the enum value at the random index
-        HorizontalGrid randomHorizontal = (HorizontalGrid)horizontalValues.GetValue(horizontalIndex);
-        VerticalGrid randomVertical = (VerticalGrid)verticalValues.GetValue(verticalIndex);
-
-        // Assign the selected value to the horizontalPlacement and verticalPlacement variables
-        horizontalPlacement = randomHorizontal;
-        verticalPlacement = randomVertical;
+        // Assign the enum value at each random index to horizontalPlacement and verticalPlacement
+        horizontalPlacement = (HorizontalGrid)horizontalValues.GetValue(horizontalIndex);
+        verticalPlacement = (VerticalGrid)verticalValues.GetValue(verticalIndex);
     }
     
     

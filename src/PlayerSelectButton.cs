@@ -17,12 +17,10 @@ public class PlayerSelectButton : MonoBehaviour, IPointerEnterHandler, IPointerE
         GetComponentInChildren<TMP_Text>().text = playerStats.characterName;
 
         ButtonDescription buttonDescription = GetComponent<ButtonDescription>();
-        string description =  buttonDescription.actionDescription;
         // actionDescription is used as a format string and overwritten with the result, so a
         // second call finds no {0} left and keeps the first name. Literal braces in it must be
         // doubled or Format throws.
-        description = string.Format(description, playerStats.characterName);
-        buttonDescription.actionDescription = description;
+        buttonDescription.actionDescription = string.Format(buttonDescription.actionDescription, playerStats.characterName);
     }
     
     /// <summary>

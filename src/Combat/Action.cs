@@ -78,7 +78,7 @@ namespace Combat
                 // attacker's self pronoun instead of the name.
                 var target = targets[0].characterName;
                 if(attacker == targets[0])
-                    target = attacker.GetObjectSelfPronoun(); ;
+                    target = attacker.GetObjectSelfPronoun();
                 return target;
                 
             }

@@ -87,8 +87,7 @@ namespace Combat
         {
             foreach(GameObject limb in limbs)
             {
-                LimbStat l = limb.GetComponent<LimbStat>();
-                l.ShowHealthSliders(show);
+                limb.GetComponent<LimbStat>().ShowHealthSliders(show);
             }
         }
 

@@ -252,7 +252,7 @@ namespace Combat
                 // forced off.
                 if (EnemyStat.logged)
                 {
-                    scanEnemyActions.targets.Add((CharacterStats)EnemyStat);
+                    scanEnemyActions.targets.Add(EnemyStat);
                     foreach (var robotActionButton in scanEnemyActions.SetUpRobotActions(EnemyStat))
                     {
                         robotActionButton.onClick.AddListener(() => SetActionToButton(robotActionButton));
@@ -267,7 +267,7 @@ namespace Combat
 
         public void MoveMugshotToFront(CharacterStats playerStats, bool enabled)
         {
-            GetPlayerCard(playerStats).GetComponent<PlayerCard>().MoveMugshotToFront(enabled);
+            GetPlayerCard(playerStats).MoveMugshotToFront(enabled);
         }
 
         /*
@@ -323,7 +323,7 @@ namespace Combat
         {
             if (playerCards.ContainsKey(characterStats.name))
             {
-                GetPlayerCard(characterStats).GetComponent<PlayerCard>().SetConditionToCard(
+                GetPlayerCard(characterStats).SetConditionToCard(
                     characterStats.ConditionStatuses.Last(),
                     conditionHudManager.GetBackdrop(characterStats.conditionEffects.Last()),
                     conditionHudManager.GetForeground(characterStats.conditionEffects.Last()));
@@ -399,12 +399,12 @@ namespace Combat
 
         public void EnableOrDisableButtons(PlayerStats player, bool enable)
         {
-            GetPlayerCard(player).GetComponent<PlayerCard>().EnableOrDisableButton(enable);
+            GetPlayerCard(player).EnableOrDisableButton(enable);
         }
 
         public void ShowOrHideCard(PlayerStats player, bool showCard)
         {
-            GetPlayerCard(player).GetComponent<PlayerCard>().ShowOrHideCard(showCard);
+            GetPlayerCard(player).ShowOrHideCard(showCard);
         }
     }
 }
