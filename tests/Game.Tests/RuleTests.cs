@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using Xunit;
 using static Play;
 
-/// <summary>The rules the jobs rest on, played on the example's scene.</summary>
+/// <summary>The rules the features rest on, played on the example's scene.</summary>
 public class RuleTests
 {
     [Fact]

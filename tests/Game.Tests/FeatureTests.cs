@@ -7,8 +7,8 @@ using UnityEngine.UI;
 using Xunit;
 using static Play;
 
-/// <summary>One test a job of the battle and the overworld, played as the console plays it.</summary>
-public class JobTests
+/// <summary>One test for each feature of the battle and the overworld, played as the console plays it.</summary>
+public class FeatureTests
 {
     [Fact]
     public void BattleStartSortsPlayersPlacesEnemyAndBuildsTheCards()
